@@ -1,0 +1,92 @@
+/*
+ * Shows every open dialog in one overlay, reached through the static Instance set by the last
+ * viewer constructed. Dialogs shown before any viewer exists wait in a static queue until it
+ * loads. Show fades the overlay in. Hide shrinks and fades one dialog, removes it when its fade
+ * ends, and fades the overlay out after the last dialog.
+ */
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Controls;
+using System.Windows;
+using System.Windows.Media.Animation;
+using System.Windows.Media;
+using System.Windows.Documents;
+
+namespace FenreVo.Components
+{
+    /// <summary>
+    /// Interaction logic for DialogViewer.xaml
+    /// </summary>
+    public partial class DialogViewer : UserControl
+    {
+        public static DialogViewer Instance;
+        private static List<Dialog> DialogQueue = new List<Dialog>();
+
+        public DialogViewer()
+        {
+            InitializeComponent();
+            this.Opacity = 0;
+            this.Visibility = Visibility.Hidden;
+            Instance = this;
+        }
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Iterating a copy allows removal inside the loop; with Instance set, Show now adds
+            // each dialog directly.
+            foreach(Dialog dialog in DialogQueue.ToList()) {
+                DialogQueue.Remove(dialog);
+                Show(dialog);
+            }
+        }
+
+        public static void Show(Dialog dialog)
+        {
+            if (Instance == null)
+            {
+                DialogQueue.Add(dialog);
+                return;
+            }
+
+            Instance.DialogContainer.Children.Add(dialog);
+            Instance.BeginAnimation(UserControl.OpacityProperty, null);
+            Instance.Visibility = Visibility.Visible;
+
+            DoubleAnimation opacityAnimation = Helper.CreateDoubleAnimation(0f, 1f, .25f);
+            Instance.BeginAnimation(UserControl.OpacityProperty, opacityAnimation);
+
+        }
+
+        public static void Hide(Dialog dialog)
+        {
+            DoubleAnimation scaleAnimation = Helper.CreateDoubleAnimation(1f, 0.7, .25f);
+            DoubleAnimation opacityAnimation = Helper.CreateDoubleAnimation(1f, 0f, .25f);
+
+            dialog.RenderTransform.BeginAnimation(ScaleTransform.ScaleXProperty, scaleAnimation);
+            dialog.RenderTransform.BeginAnimation(ScaleTransform.ScaleYProperty, scaleAnimation);
+
+            opacityAnimation.Completed += (s, f) =>
+            {
+                Instance.DialogContainer.Children.Remove(dialog);
+            };
+            dialog.BeginAnimation(UserControl.OpacityProperty, opacityAnimation);
+
+            // The leaving dialog is still a child until its fade completes, so a count of one
+            // means it is the last.
+            if (Instance.DialogContainer.Children.Count - 1 == 0)
+            {
+                DoubleAnimation opacityAnimation2 = Helper.CreateDoubleAnimation(1f, 0f, .30);
+                opacityAnimation2.Completed += (s, f) =>
+                {
+                    // Hides the overlay only if no dialog remains, so a dialog shown while this
+                    // fade ran stays visible.
+                    if (Instance.DialogContainer.Children.Count == 0) Instance.Visibility = Visibility.Hidden;
+                };
+                // Window.OpacityProperty is the same inherited Opacity property that Show
+                // animates.
+                Instance.BeginAnimation(Window.OpacityProperty, opacityAnimation2);
+            }
+        }
+
+    }
+}

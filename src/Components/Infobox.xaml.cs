@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using static System.Net.Mime.MediaTypeNames;
+
+namespace FenreVo.Components
+{
+    public partial class Infobox : UserControl
+    {
+        public Infobox()
+        {
+            InitializeComponent();
+        }
+
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
+            "Text",
+            typeof(string),
+            typeof(Infobox),
+            new PropertyMetadata(null)
+        );
+
+        public string Text
+        {
+            get => (string)GetValue(TextProperty);
+            set => SetValue(TextProperty, value.Replace("\\n", System.Environment.NewLine));
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using System.Drawing;
+using System.Windows;
+using System.Windows.Forms;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Effects;
+using Screen = System.Windows.Forms.Screen;
+
+namespace FenreVo
+{
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            var window = GetWindow(this);
+            window.KeyDown += Window_KeyPress;
+
+            // get screen
+            var windowRect = Screen.FromPoint(new System.Drawing.Point((int)window.Left, (int)window.Top));
+            var screen = windowRect.Bounds;
+            var extraHeight = SystemParameters.PrimaryScreenHeight - SystemParameters.FullPrimaryScreenHeight - SystemParameters.WindowCaptionHeight;
+
+            // get dpi scaling
+            var source = PresentationSource.FromVisual(this);
+            double dpiWidthFactor = 1;
+            double dpiHeightFactor = 1;
+            if (source != null)
+            {
+                dpiWidthFactor = source.CompositionTarget.TransformToDevice.M11;
+                dpiHeightFactor = source.CompositionTarget.TransformToDevice.M22;
+            }
+
+            // set size
+            if (screen.Width >= 1920 * dpiWidthFactor && screen.Height >= 1080 * dpiHeightFactor)
+            {
+                Width = 1440;
+                Height = 900;
+                Left = ((screen.Width / 2) * (1 / dpiWidthFactor)) - (Width / 2);
+                Top = ((screen.Height / 2) * (1 / dpiHeightFactor)) - (Height / 2);
+            }
+
+            if (Width * dpiWidthFactor > screen.Width)
+            {
+                Width = screen.Width / dpiWidthFactor;
+                Left = 0;
+            }
+            if (Height * dpiHeightFactor > screen.Height - extraHeight)
+            {
+                Height = (screen.Height - extraHeight) * (1 / dpiHeightFactor);
+                Top = 0;
+            }
+
+            // set window mask
+            ClipRectangle.Rect = new Rect(0, 0, Width, Height);
+
+            // log
+            Logger.Log("Window size: " + Width + "x" + Height);
+        }
+
+        private void Window_KeyPress(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key == System.Windows.Input.Key.D && Keyboard.IsKeyDown(Key.LeftCtrl) && Keyboard.IsKeyDown(Key.LeftShift) && Keyboard.IsKeyDown(Key.LeftAlt))
+            {
+                Logger.ToggleUi();
+            }
+        }
+
+        private async void Menu_Loaded(object sender, RoutedEventArgs e)
+        {
+            // when launched with startup parameters, check if app exists
+            if (App.LaunchParameters?.AppShortId != null)
+            {
+                Logger.Log("Startup AppId: " + App.LaunchParameters.AppShortId);
+                OBVIRIOApp? session = App.ClientInfo.Apps.Find((sess) => { return sess.ShortId == App.LaunchParameters.AppShortId; });
+
+                // if app doesn't exist, try to add it
+                if (session == null)
+                {
+                    Logger.Log("Adding app " + App.LaunchParameters.AppShortId);
+                    var obvirioSessionResult = await OBVIRIOApps.TryAdd(App.LaunchParameters.AppShortId, App.LaunchParameters.AppPwd);
+                    session = obvirioSessionResult.Success ? obvirioSessionResult.AppState.OBVIRIOApp : null;
+                }
+                // if app exists, update it
+                else
+                {
+                    Logger.Log("App " + App.LaunchParameters.AppShortId + " already exists");
+                    var sessionResult = await Api.Get<OBVIRIOApp>("app/" + session._Id, session.Jwt);
+                    if (sessionResult.Status == 200)
+                    {
+                        session.Update(sessionResult.JsonObject);
+                        App.SaveClientInfo();
+                    }
+                }
+
+                // show session page
+                if (session != null)
+                {
+                    var page = (Components.SessionPage)Components.Menu.NavigateTo(Views.PageType.Session, false);
+                    page.Load(session);
+                }
+
+                // show error message
+                else
+                {
+                    Components.Menu.NavigateTo(Views.PageType.SessionList, false);
+                    Components.Notifications.Show(Components.NotificationType.Warning, "OBVIRIO App nicht verfügbar", "Es wurde keine OBVIRIO App gefunden.");
+                }
+            }
+
+            // normal startup
+            else
+            {
+                Components.Menu.NavigateTo(Views.PageType.SessionList, false);
+            }
+        }
+
+        private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            ClipRectangle.Rect = new Rect(0, 0, e.NewSize.Width, e.NewSize.Height);
+        }
+    }
+}
