@@ -1,5 +1,4 @@
 using FenreVo.Components;
-using FenreVo.Pages;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Specialized;

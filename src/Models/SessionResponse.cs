@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace FenreVo.Models
 {
-    public class SessionResponse
+    public partial class SessionResponse
     {
         public string Id;
         public string Name;
