@@ -114,6 +114,11 @@ namespace FenreVo
                 return;
             }
 
+            if (!PrereqInstaller.IsInstalled())
+            {
+                await installPrereqs();
+            }
+
             // start selection screen
             IsReady = true;
             OBVIRIOApps.Refresh();
@@ -142,7 +147,7 @@ namespace FenreVo
                 );
                 dialog.OnSubmit += async delegate
                 {
-                    await installPrereqs();
+                    tsc.SetResult(await installPrereqs());
                 };
                 dialog.SubmitButton.Content = "Erneut versuchen";
                 dialog.Show();

@@ -56,7 +56,7 @@ namespace FenreVo
 
                 dialog.OnSubmit += (s, e) =>
                 {
-                    Process.Start(file);
+                    Process.Start(new ProcessStartInfo(file) { UseShellExecute = true });
                     System.Windows.Application.Current.Shutdown();
                 };
                 dialog.Show();
