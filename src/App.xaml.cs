@@ -100,7 +100,7 @@ namespace FenreVo
             if (!string.IsNullOrEmpty(ClientInfo.Jwt))
             {
                 var auth = await Api.Get<Auth>("user", ClientInfo.Jwt);
-                if (auth.Status != 200)
+                if (auth.Status == 401 || auth.Status == 400)
                 {
                     ClientInfo.Jwt = string.Empty;
                     SaveClientInfo();
@@ -176,7 +176,7 @@ namespace FenreVo
         /// <summary>
         /// Reads ClientInfo.Json from the Launcher directory
         /// </summary>
-        /// <returns>a new instance if read was successful, null otherwise</returns>
+        /// <returns>the stored instance if read was successful, a new one otherwise</returns>
         public static ClientInfo ReadClientInfo()
         {
             try
@@ -185,15 +185,16 @@ namespace FenreVo
                 if (File.Exists(clientinfoPath))
                 {
                     string jsonString = File.ReadAllText(clientinfoPath);
-                    return JsonConvert.DeserializeObject<ClientInfo>(jsonString);
+                    return JsonConvert.DeserializeObject<ClientInfo>(jsonString) ?? new ClientInfo();
                 }
                 ClientInfo = new ClientInfo();
                 SaveClientInfo();
                 return ClientInfo;
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                return null;
+                Logger.Log(e.Message);
+                return new ClientInfo();
             }
         }
 
@@ -241,7 +242,7 @@ namespace FenreVo
                         string params64 = arg
                             .Replace("obvirio:///", string.Empty)
                             .Replace("obvirio://", string.Empty)
-                            .Replace("/", string.Empty);
+                            .TrimEnd('/');
                         NameValueCollection nvc = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(System.Convert.FromBase64String(params64)));
                         // new format
                         var appShortId = nvc["appShortId"];

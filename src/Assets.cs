@@ -54,6 +54,7 @@ namespace FenreVo
                 Logger.Log(e.Message);
             }
 
+            images.Remove(id);
             return null;
         }
 
@@ -73,7 +74,7 @@ namespace FenreVo
             string file = Path.Combine(assetPath, id);
             var request = WebRequest.Create(App.ApiUrl + "/asset/" + id);
             request.Method = "HEAD";
-            var response = await request.GetResponseAsync();
+            using var response = await request.GetResponseAsync();
             string lastModifiedHeader = response.Headers.Get("Last-Modified");
             FileInfo fileInfo = new FileInfo(file);
             if (DateTime.Parse(lastModifiedHeader) > fileInfo.LastWriteTime)

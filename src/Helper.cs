@@ -42,7 +42,7 @@ namespace FenreVo
             string result = string.Empty;
             foreach (var c in s)
                 result += c + " ";
-            return result.Substring(0, result.Length - 1);
+            return result.Length == 0 ? result : result.Substring(0, result.Length - 1);
         }
 
         public static DoubleAnimation CreateDoubleAnimation(double from, double to, double durationSeconds)
@@ -94,12 +94,12 @@ namespace FenreVo
                         {
                             var contentLength = response.Content.Headers.ContentLength;
                             Logger.Log("Download response " + response.StatusCode.ToString());
-                            Logger.Log("Content Length " + contentLength.Value.ToString());
+                            Logger.Log("Content Length " + contentLength.ToString());
+                            response.EnsureSuccessStatusCode();
                             using (Stream downloadStream = await response.Content.ReadAsStreamAsync())
                             {
-                                if (contentLength.HasValue)
+                                using (Stream writeStream = File.Create(targetFile))
                                 {
-                                    Stream writeStream = File.OpenWrite(targetFile);
                                     int bufferSize = 81920;
                                     byte[] buffer = new byte[bufferSize];
                                     long totalBytesRead = 0; double lastProgress = 0;
@@ -107,7 +107,7 @@ namespace FenreVo
                                     {
                                         await writeStream.WriteAsync(buffer, 0, bytesRead).ConfigureAwait(false);
                                         totalBytesRead += bytesRead;
-                                        double progress = Math.Round(((double)totalBytesRead / (double)contentLength.Value), 2);
+                                        double progress = contentLength.HasValue ? Math.Round(((double)totalBytesRead / (double)contentLength.Value), 2) : 0;
                                         if (Application.Current != null && progress != lastProgress)
                                         {
                                             _ = Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -152,8 +152,11 @@ namespace FenreVo
                     {
                         foreach (var skey in key.GetSubKeyNames())
                         {
-                            if ((string)key.OpenSubKey(skey).GetValue("DisplayName") == softwareName)
-                                return true;
+                            using (Microsoft.Win32.RegistryKey subKey = key.OpenSubKey(skey))
+                            {
+                                if ((string)subKey?.GetValue("DisplayName") == softwareName)
+                                    return true;
+                            }
                         }
                     }
                     return false;

@@ -66,6 +66,7 @@ namespace FenreVo
             var checksum = OBVIRIOApp.Client.Checksum;
 
             var res = await Api.Get<OBVIRIOApp>("app/" + OBVIRIOApp._Id, OBVIRIOApp.Jwt);
+            if (isDeleted) return false;
             
             if (res.Status == 200)
             {
@@ -81,7 +82,7 @@ namespace FenreVo
 
                     try
                     {
-                        var spaceLeftNeeded = (OBVIRIOApp.Client.Size - Helper.GetAvailableFreeSpace()) - 100000000;
+                        var spaceLeftNeeded = (OBVIRIOApp.Client.Size - Helper.GetAvailableFreeSpace()) + 100000000;
                         if (spaceLeftNeeded > 0)
                         {
                             var dialog = new Dialog("Nicht genug Speicher", "Auf Datenträger C ist nicht genug Speicherplatz verfügbar. Es werden " + Helper.GetFriendlySpace(spaceLeftNeeded) + " benötigt.");

@@ -96,7 +96,7 @@ namespace FenreVo
             
             foreach (var app in App.ClientInfo.Apps.ToList())
             {
-                if (await States[app._Id].InstallAvailableUpdate())
+                if (States.TryGetValue(app._Id, out var state) && await state.InstallAvailableUpdate())
                 {
                     anyAppChanged = true;
                 }
@@ -122,6 +122,7 @@ namespace FenreVo
                     States.Remove(appId);
                     AppRemoved.Invoke(null, state.OBVIRIOApp);
                     Logger.Log(state.OBVIRIOApp.FriendlyName + " deleted");
+                    return true;
                 }
                 else
                 {
@@ -145,8 +146,12 @@ namespace FenreVo
                 States[app._Id].SetRunning(true);
                 System.Threading.Tasks.Task.Run(() =>
                 {
-                    runningApp = Process.Start(new ProcessStartInfo(executable, " -server=" + app.Server.Address + " -name=" + App.ClientInfo.UserName + " -location=" + App.ClientInfo.Location + " -offline=" + (App.IsOffline || app.Offline)));
-                    runningApp.WaitForExit();
+                    using (var process = Process.Start(new ProcessStartInfo(executable, " -server=" + app.Server.Address + " -name=\"" + App.ClientInfo.UserName + "\" -location=\"" + App.ClientInfo.Location + "\" -offline=" + (App.IsOffline || app.Offline))))
+                    {
+                        runningApp = process;
+                        process.WaitForExit();
+                        System.Threading.Interlocked.CompareExchange(ref runningApp, null, process);
+                    }
                     System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() => {
                         States[app._Id]?.SetRunning(false);
                     }));

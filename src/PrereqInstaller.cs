@@ -28,7 +28,7 @@ namespace FenreVo
                     }))
                     {
                         
-                        var process = Process.Start(new ProcessStartInfo(file, @"/install /norestart /quiet") { WorkingDirectory = App.DownloadPath });
+                        using var process = Process.Start(new ProcessStartInfo(file, @"/install /norestart /quiet") { WorkingDirectory = App.DownloadPath });
                         OnProgress.Invoke(null, 0.75);
 
                         var t = TimeSpan.FromSeconds(240);

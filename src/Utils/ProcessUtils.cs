@@ -9,15 +9,19 @@ namespace FenreVo.Utils {
         /// </summary>
         /// <param name="pid">The process ID of the process to kill.</param>
         public static void KillProcessTree(int pid) {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid);
-            foreach (ManagementObject mo in searcher.Get()) {
-                KillProcessTree(Convert.ToInt32(mo["ProcessID"]));
+            using ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid);
+            using ManagementObjectCollection children = searcher.Get();
+            foreach (ManagementObject mo in children) {
+                using (mo) {
+                    KillProcessTree(Convert.ToInt32(mo["ProcessID"]));
+                }
             }
             try {
-                Process.GetProcessById(pid).Kill();
+                using Process process = Process.GetProcessById(pid);
+                process.Kill();
             }
-            catch (ArgumentException) {
-                // Process already exited.
+            catch (Exception) {
+                // Process already exited or access denied.
             }
         }
     }
