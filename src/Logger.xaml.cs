@@ -21,8 +21,9 @@ namespace FenreVo
             _instance = this;
             foreach (var message in queue)
             {
-                Log(message);
+                LogTextBox.Text += message + "\n";
             }
+            queue.Clear();
         }
 
         public static void Log (string message)

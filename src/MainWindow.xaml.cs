@@ -41,19 +41,19 @@ namespace FenreVo
             {
                 Width = 1440;
                 Height = 900;
-                Left = ((screen.Width / 2) * (1 / dpiWidthFactor)) - (Width / 2);
-                Top = ((screen.Height / 2) * (1 / dpiHeightFactor)) - (Height / 2);
+                Left = ((screen.X + screen.Width / 2) * (1 / dpiWidthFactor)) - (Width / 2);
+                Top = ((screen.Y + screen.Height / 2) * (1 / dpiHeightFactor)) - (Height / 2);
             }
 
             if (Width * dpiWidthFactor > screen.Width)
             {
                 Width = screen.Width / dpiWidthFactor;
-                Left = 0;
+                Left = screen.X / dpiWidthFactor;
             }
             if (Height * dpiHeightFactor > screen.Height - extraHeight)
             {
                 Height = (screen.Height - extraHeight) * (1 / dpiHeightFactor);
-                Top = 0;
+                Top = screen.Y / dpiHeightFactor;
             }
 
             // set window mask

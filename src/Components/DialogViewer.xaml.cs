@@ -21,6 +21,7 @@ namespace FenreVo.Components
     {
         public static DialogViewer Instance;
         private static List<Dialog> DialogQueue = new List<Dialog>();
+        private static HashSet<Dialog> HidingDialogs = new HashSet<Dialog>();
 
         public DialogViewer()
         {
@@ -65,15 +66,17 @@ namespace FenreVo.Components
             dialog.RenderTransform.BeginAnimation(ScaleTransform.ScaleXProperty, scaleAnimation);
             dialog.RenderTransform.BeginAnimation(ScaleTransform.ScaleYProperty, scaleAnimation);
 
+            HidingDialogs.Add(dialog);
             opacityAnimation.Completed += (s, f) =>
             {
+                HidingDialogs.Remove(dialog);
                 Instance.DialogContainer.Children.Remove(dialog);
             };
             dialog.BeginAnimation(UserControl.OpacityProperty, opacityAnimation);
 
-            // The leaving dialog is still a child until its fade completes, so a count of one
-            // means it is the last.
-            if (Instance.DialogContainer.Children.Count - 1 == 0)
+            // Leaving dialogs are still children until their fades complete, so the overlay fades
+            // out once every child is leaving.
+            if (Instance.DialogContainer.Children.Count - HidingDialogs.Count == 0)
             {
                 DoubleAnimation opacityAnimation2 = Helper.CreateDoubleAnimation(1f, 0f, .30);
                 opacityAnimation2.Completed += (s, f) =>

@@ -16,13 +16,13 @@ namespace FenreVo.Components
             "Text",
             typeof(string),
             typeof(Infobox),
-            new PropertyMetadata(null)
+            new PropertyMetadata(null, null, (d, value) => ((string)value)?.Replace("\\n", System.Environment.NewLine))
         );
 
         public string Text
         {
             get => (string)GetValue(TextProperty);
-            set => SetValue(TextProperty, value.Replace("\\n", System.Environment.NewLine));
+            set => SetValue(TextProperty, value);
         }
     }
 }

@@ -71,7 +71,7 @@ namespace FenreVo.Components
 
         private void UserControl_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && this.BtnAdd.IsEnabled)
             {
                 this.Button_Click(null, null);
             }

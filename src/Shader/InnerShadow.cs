@@ -104,6 +104,7 @@ namespace FenreVo.Shader {
             this.UpdateShaderValue(StrengthProperty);
             this.UpdateShaderValue(RadiusProperty);
             this.UpdateShaderValue(OffsetProperty);
+            this.UpdateShaderValue(ColorProperty);
         }
     }
 }

@@ -57,6 +57,7 @@ namespace FenreVo.Views
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
             OBVIRIOApps.SessionAdded -= sessionAdded;
+            OBVIRIOApps.AppRemoved -= appRemoved;
         }
 
         private void BtnAdd_Click(object sender, RoutedEventArgs e)
