@@ -163,9 +163,7 @@ namespace FenreVo.Components
                     marginAnim.To = new Thickness();
                     marginAnim.Duration = TimeSpan.FromSeconds(0.25);
 
-                    DoubleAnimation heightAnim = Helper.CreateDoubleAnimation(1, 0, 0.25);
-                    heightAnim.From = ActualHeight;
-                    heightAnim.To = 0;
+                    DoubleAnimation heightAnim = Helper.CreateDoubleAnimation(ActualHeight, 0, 0.25);
                     heightAnim.Completed += (s2, e2) =>
                     {
                         stackPanel.Children.Remove(this);
