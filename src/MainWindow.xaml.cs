@@ -1,10 +1,5 @@
-using System.Drawing;
 using System.Windows;
-using System.Windows.Forms;
 using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Animation;
-using System.Windows.Media.Effects;
 using Screen = System.Windows.Forms.Screen;
 
 namespace FenreVo

@@ -1,5 +1,4 @@
 using FenreVo.Components;
-using FenreVo.Models;
 using FenreVo.Utils;
 using Newtonsoft.Json;
 using System;

@@ -9,10 +9,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Media;
-using System.Net.Http;
-using System.Net.NetworkInformation;
-using System.Runtime.ConstrainedExecution;
-using System.Timers;
 
 namespace FenreVo.Components
 {

@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Media;
-using System.Windows.Documents;
 
 namespace FenreVo.Components
 {

@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Animation;
-using static System.Net.Mime.MediaTypeNames;
 
 namespace FenreVo.Components
 {

@@ -1,7 +1,6 @@
 using FenreVo.Views;
 using System;
 using System.ComponentModel;
-using System.Net.Http;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

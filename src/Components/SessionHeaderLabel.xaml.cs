@@ -1,4 +1,3 @@
-using FenreVo.Views;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,8 +1,6 @@
 /*
  * Holds a launcher version string, initialised to empty rather than null.
  */
-using System;
-
 namespace FenreVo.Models
 {
     internal class LauncherInfo

@@ -10,7 +10,6 @@ using System.Windows.Media.Effects;
 using EasingMode = System.Windows.Media.Animation.EasingMode;
 using MediaColor = System.Windows.Media.Color;
 using MediaColorConverter = System.Windows.Media.ColorConverter;
-using Path = System.IO.Path;
 using SineEase = System.Windows.Media.Animation.SineEase;
 using Visibility = System.Windows.Visibility;
 
