@@ -1,5 +1,5 @@
 /*
- * Plain data holder for a session's strings and its list of mods.
+ * The session's token and the constructor, which starts Mods as an empty list.
  */
 using System.Collections.Generic;
 
