@@ -52,7 +52,7 @@ namespace FenreVo
         {
             // log first in application
             AppDomain.CurrentDomain.FirstChanceException += new EventHandler<FirstChanceExceptionEventArgs>
-            (delegate (object son, FirstChanceExceptionEventArgs eventArgs)
+            (delegate (object source, FirstChanceExceptionEventArgs eventArgs)
             {
                 if (Application.Current is not null)
                     _ = Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -126,7 +126,7 @@ namespace FenreVo
 
         private static async Task<bool> installPrereqs()
         {
-            TaskCompletionSource<bool> tsc = new();
+            TaskCompletionSource<bool> tcs = new();
             var notification = Notifications.Show(NotificationType.Progress, "OBVIRIO Installation", "OBVIRIO wird vorbereitet.");
             bool prereqsInstalled = await PrereqInstaller.Install((object o, double progress) =>
             {
@@ -137,7 +137,7 @@ namespace FenreVo
             if (prereqsInstalled)
             {
                 Notifications.Show(NotificationType.Check, "OBVIRIO Installation", "Die OBVIRIO Installation wurde erfolgreich abgeschlossen.", 8);
-                tsc.SetResult(true);
+                tcs.SetResult(true);
             }
             else
             {
@@ -147,13 +147,13 @@ namespace FenreVo
                 );
                 dialog.OnSubmit += async delegate
                 {
-                    tsc.SetResult(await installPrereqs());
+                    tcs.SetResult(await installPrereqs());
                 };
                 dialog.SubmitButton.Content = "Erneut versuchen";
                 dialog.Show();
             }
 
-            return await tsc.Task;
+            return await tcs.Task;
         }
 
         private static void deleteUnusedFiles()

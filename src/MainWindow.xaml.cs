@@ -17,8 +17,8 @@ namespace FenreVo
             window.KeyDown += Window_KeyPress;
 
             // get screen
-            var windowRect = Screen.FromPoint(new System.Drawing.Point((int)window.Left, (int)window.Top));
-            var screen = windowRect.Bounds;
+            var currentScreen = Screen.FromPoint(new System.Drawing.Point((int)window.Left, (int)window.Top));
+            var screen = currentScreen.Bounds;
             var extraHeight = SystemParameters.PrimaryScreenHeight - SystemParameters.FullPrimaryScreenHeight - SystemParameters.WindowCaptionHeight;
 
             // get dpi scaling
@@ -58,9 +58,9 @@ namespace FenreVo
             Logger.Log("Window size: " + Width + "x" + Height);
         }
 
-        private void Window_KeyPress(object sender, System.Windows.Input.KeyEventArgs e)
+        private void Window_KeyPress(object sender, KeyEventArgs e)
         {
-            if (e.Key == System.Windows.Input.Key.D && Keyboard.IsKeyDown(Key.LeftCtrl) && Keyboard.IsKeyDown(Key.LeftShift) && Keyboard.IsKeyDown(Key.LeftAlt))
+            if (e.Key == Key.D && Keyboard.IsKeyDown(Key.LeftCtrl) && Keyboard.IsKeyDown(Key.LeftShift) && Keyboard.IsKeyDown(Key.LeftAlt))
             {
                 Logger.ToggleUi();
             }
@@ -72,32 +72,32 @@ namespace FenreVo
             if (App.LaunchParameters?.AppShortId != null)
             {
                 Logger.Log("Startup AppId: " + App.LaunchParameters.AppShortId);
-                OBVIRIOApp? session = App.ClientInfo.Apps.Find((sess) => { return sess.ShortId == App.LaunchParameters.AppShortId; });
+                OBVIRIOApp app = App.ClientInfo.Apps.Find((existing) => { return existing.ShortId == App.LaunchParameters.AppShortId; });
 
                 // if app doesn't exist, try to add it
-                if (session == null)
+                if (app == null)
                 {
                     Logger.Log("Adding app " + App.LaunchParameters.AppShortId);
-                    var obvirioSessionResult = await OBVIRIOApps.TryAdd(App.LaunchParameters.AppShortId, App.LaunchParameters.AppPwd);
-                    session = obvirioSessionResult.Success ? obvirioSessionResult.AppState.OBVIRIOApp : null;
+                    var addResult = await OBVIRIOApps.TryAdd(App.LaunchParameters.AppShortId, App.LaunchParameters.AppPwd);
+                    app = addResult.Success ? addResult.AppState.OBVIRIOApp : null;
                 }
                 // if app exists, update it
                 else
                 {
                     Logger.Log("App " + App.LaunchParameters.AppShortId + " already exists");
-                    var sessionResult = await Api.Get<OBVIRIOApp>("app/" + session._Id, session.Jwt);
-                    if (sessionResult.Status == 200)
+                    var appResult = await Api.Get<OBVIRIOApp>("app/" + app._Id, app.Jwt);
+                    if (appResult.Status == 200)
                     {
-                        session.Update(sessionResult.JsonObject);
+                        app.Update(appResult.JsonObject);
                         App.SaveClientInfo();
                     }
                 }
 
                 // show session page
-                if (session != null)
+                if (app != null)
                 {
                     var page = (Components.SessionPage)Components.Menu.NavigateTo(Views.PageType.Session, false);
-                    page.Load(session);
+                    page.Load(app);
                 }
 
                 // show error message

@@ -165,12 +165,12 @@ namespace FenreVo
 
         private async Task<bool> showErrorDialog ()
         {
-            var tsc = new TaskCompletionSource<bool>();
+            var tcs = new TaskCompletionSource<bool>();
             var dialog = new Dialog("Installation fehlgeschlagen", OBVIRIOApp.FriendlyName + " wurde nicht vollständig installiert. Bitte versuchen Sie es erneut.");
-            dialog.OnSubmit += (s, e) => tsc.SetResult(true);
+            dialog.OnSubmit += (s, e) => tcs.SetResult(true);
             dialog.SubmitButton.Content = "Erneut versuchen";
             dialog.Show();
-            return await tsc.Task;
+            return await tcs.Task;
         }
 
         private void cancelDownload ()

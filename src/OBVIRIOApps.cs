@@ -19,7 +19,7 @@ namespace FenreVo
     {
         public static Dictionary<string, OBVIRIOAppState> States = new Dictionary<string, OBVIRIOAppState>();
 
-        public static EventHandler<OBVIRIOApp> SessionAdded;
+        public static EventHandler<OBVIRIOApp> AppAdded;
         public static EventHandler<OBVIRIOApp> AppRemoved;
 
         static bool isRefreshing;
@@ -57,7 +57,7 @@ namespace FenreVo
                         isStateListDirty = true;
                     }
 
-                    SessionAdded?.Invoke(null, appObj);
+                    AppAdded?.Invoke(null, appObj);
 
                     result.AppState = state;
                 }
@@ -80,9 +80,9 @@ namespace FenreVo
 
         public static void Init()
         {
-            foreach (var OBVIRIOApp in App.ClientInfo.Apps)
+            foreach (var app in App.ClientInfo.Apps)
             {
-                States.Add(OBVIRIOApp._Id, new OBVIRIOAppState(OBVIRIOApp));
+                States.Add(app._Id, new OBVIRIOAppState(app));
             }
         }
 

@@ -31,13 +31,13 @@ namespace FenreVo
                         using var process = Process.Start(new ProcessStartInfo(file, @"/install /norestart /quiet") { WorkingDirectory = App.DownloadPath });
                         OnProgress.Invoke(null, 0.75);
 
-                        var t = TimeSpan.FromSeconds(240);
+                        var timeout = TimeSpan.FromSeconds(240);
                         int elapsed = 0;
                         while (!process.HasExited)
                         {
                             process.WaitForExit(100);
                             elapsed += 100;
-                            if (elapsed > t.TotalMilliseconds)
+                            if (elapsed > timeout.TotalMilliseconds)
                             {
                                 break;
                             }

@@ -34,23 +34,23 @@ namespace FenreVo.Components
             this.setInstalling(false, false);
         }
 
-        public async void Load(OBVIRIOApp session)
+        public async void Load(OBVIRIOApp app)
         {
-            this.OBVIRIOApp = session;
+            this.OBVIRIOApp = app;
             this.state = OBVIRIOApps.States[this.OBVIRIOApp._Id];
 
             this.state.InstallStateChanged += this.onInstallStateChanged;
             this.state.ProgressChanged += this.onProgressChanged;
 
-            this.Title.Text = session.FriendlyName;
-            this.Text.Text = session.Description;
+            this.Title.Text = app.FriendlyName;
+            this.Text.Text = app.Description;
 
             if (this.state.InstallState ==  InstallState.Installing)
             {
                 this.setInstalling(true, false);
             }
 
-            this.BackgroundBrush.ImageSource = await Assets.GetImage(session.HeaderImage, updatedImage =>
+            this.BackgroundBrush.ImageSource = await Assets.GetImage(app.HeaderImage, updatedImage =>
             {
                 this.BackgroundBrush.ImageSource = updatedImage;
             });
@@ -114,7 +114,7 @@ namespace FenreVo.Components
             if (animate)
             {
                 var animation = Helper.CreateDoubleAnimation(this.Bar.Width, this.BarContainer.ActualWidth * value, 0.5);
-                this.Bar.BeginAnimation(FrameworkElement.WidthProperty, (AnimationTimeline)animation);
+                this.Bar.BeginAnimation(FrameworkElement.WidthProperty, animation);
             }
             else
             {

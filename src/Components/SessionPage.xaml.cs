@@ -62,12 +62,12 @@ namespace FenreVo.Components
 			});
 		}
 
-		private OBVIRIOApp session;
+		private OBVIRIOApp app;
 		private OBVIRIOAppState state;
-		public async void Load(OBVIRIOApp session)
+		public async void Load(OBVIRIOApp app)
 		{
-			this.session = session;
-			state = OBVIRIOApps.States[this.session._Id];
+			this.app = app;
+			state = OBVIRIOApps.States[this.app._Id];
 			state.InstallStateChanged += onInstallStateChanged;
 			state.ProgressChanged += onProgressChanged;
 			state.RunningChanged += onRunningChanged;
@@ -76,12 +76,12 @@ namespace FenreVo.Components
 			LoadingBar.SetBarValue(state.Progress, false);
 			updateStartButton();
 
-			SessionHeader.SessionHeader = session.FriendlyName;
-			SessionHeader.SessionSubHeader = session.Description;
+			SessionHeader.SessionHeader = app.FriendlyName;
+			SessionHeader.SessionSubHeader = app.Description;
 
-			Infobox.Text = session.Content;
-			Logo.Source = await Assets.GetImage(session.LogoImage, updatedImage => Logo.Source = updatedImage);
-			BackgroundImage.Source = await Assets.GetImage(session.BackgroundImage, updatedImage => BackgroundImage.Source = updatedImage);
+			Infobox.Text = app.Content;
+			Logo.Source = await Assets.GetImage(app.LogoImage, updatedImage => Logo.Source = updatedImage);
+			BackgroundImage.Source = await Assets.GetImage(app.BackgroundImage, updatedImage => BackgroundImage.Source = updatedImage);
 
 			TitleBar.SetBackButtonVisible(true);
 
@@ -98,7 +98,7 @@ namespace FenreVo.Components
 			if(state.IsRunning)
 				OBVIRIOApps.CloseCurrentApp();
 			else
-				OBVIRIOApps.Start(session);
+				OBVIRIOApps.Start(app);
 		}
 
 		private void onProgressChanged(object sender, double progress)

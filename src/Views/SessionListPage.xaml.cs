@@ -8,7 +8,7 @@ namespace FenreVo.Views
 {
     public partial class SessionListPage : UserControl
     {
-        private EventHandler<OBVIRIOApp> sessionAdded;
+        private EventHandler<OBVIRIOApp> appAdded;
         private EventHandler<OBVIRIOApp> appRemoved;
         private bool formVisible = false;
 
@@ -16,16 +16,16 @@ namespace FenreVo.Views
         {
             InitializeComponent();
 
-            foreach (var session in App.ClientInfo.Apps)
+            foreach (var app in App.ClientInfo.Apps)
             {
                 var card = new SessionCard();
-                card.Load(session);
+                card.Load(app);
                 SessionList.Children.Add(card);
             }
 
-            sessionAdded = new EventHandler<OBVIRIOApp>(onAppAdded);
+            appAdded = new EventHandler<OBVIRIOApp>(onAppAdded);
             appRemoved = new EventHandler<OBVIRIOApp>(onAppRemoved);
-            OBVIRIOApps.SessionAdded += sessionAdded;
+            OBVIRIOApps.AppAdded += appAdded;
             OBVIRIOApps.AppRemoved += appRemoved;
 
             SessionForm.OnSessionAdd += () =>
@@ -55,7 +55,7 @@ namespace FenreVo.Views
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            OBVIRIOApps.SessionAdded -= sessionAdded;
+            OBVIRIOApps.AppAdded -= appAdded;
             OBVIRIOApps.AppRemoved -= appRemoved;
         }
 

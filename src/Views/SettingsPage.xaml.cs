@@ -52,7 +52,7 @@ namespace FenreVo.Views
                 }
             }
 
-            InputUsername.textBox.TextChanged += TextBox_TextChanged;
+            InputUsername.textBox.TextChanged += UsernameTextBox_TextChanged;
             InputUsername.textBox.MaxLength = 24;
             InputLocation.textBox.TextChanged += LocationTextBox_TextChanged;
             InputLocation.textBox.MaxLength = 24;
@@ -65,7 +65,7 @@ namespace FenreVo.Views
             InputLocation.textBox.CaretIndex = InputLocation.textBox.Text.Length;    // move cursor to end
         }
 
-        private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
+        private void UsernameTextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
             InputUsername.textBox.Text = new Regex(@"\s\s+").Replace(InputUsername.textBox.Text, " ").TrimStart(' ');
             InputUsername.textBox.Text = new Regex("[^a-zA-Z0-9 ]").Replace(InputUsername.textBox.Text, "");
@@ -83,7 +83,7 @@ namespace FenreVo.Views
                 var ease = new SineEase();
                 ease.EasingMode = EasingMode.EaseInOut;
 
-                Storyboard.SetTargetName(d, "StartButtonShadow");
+                Storyboard.SetTargetName(d, "LoginButtonShadow");
                 Storyboard.SetTargetProperty(d, new PropertyPath(DropShadowEffect.BlurRadiusProperty));
 
                 var storyboard = new Storyboard
@@ -105,7 +105,7 @@ namespace FenreVo.Views
                 var ease = new SineEase();
                 ease.EasingMode = EasingMode.EaseInOut;
 
-                Storyboard.SetTargetName(d, "StartButtonShadow");
+                Storyboard.SetTargetName(d, "LoginButtonShadow");
                 Storyboard.SetTargetProperty(d, new PropertyPath(DropShadowEffect.BlurRadiusProperty));
 
                 var storyboard = new Storyboard
@@ -168,7 +168,7 @@ namespace FenreVo.Views
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            InputUsername.textBox.TextChanged -= TextBox_TextChanged;
+            InputUsername.textBox.TextChanged -= UsernameTextBox_TextChanged;
         }
 
         private void SaveButton_MouseEnter(object sender, MouseEventArgs e)
