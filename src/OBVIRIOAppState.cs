@@ -62,7 +62,6 @@ namespace FenreVo
             }
 
             var jwt = OBVIRIOApp.Jwt;
-            var checksum = OBVIRIOApp.Client.Checksum;
 
             var res = await Api.Get<OBVIRIOApp>("app/" + OBVIRIOApp._Id, OBVIRIOApp.Jwt);
             if (isDeleted) return false;

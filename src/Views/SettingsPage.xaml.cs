@@ -7,11 +7,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
-using EasingMode = System.Windows.Media.Animation.EasingMode;
-using MediaColor = System.Windows.Media.Color;
-using MediaColorConverter = System.Windows.Media.ColorConverter;
-using SineEase = System.Windows.Media.Animation.SineEase;
-using Visibility = System.Windows.Visibility;
 
 namespace FenreVo.Views
 {
@@ -35,7 +30,7 @@ namespace FenreVo.Views
 
             if (!string.IsNullOrEmpty(App.ClientInfo.Jwt))
             {
-                var result = await Api.Get<FenreVo.Auth>("user", App.ClientInfo.Jwt);
+                var result = await Api.Get<Auth>("user", App.ClientInfo.Jwt);
 
                 // login still valid
                 if (result.Status == 200)
@@ -80,8 +75,6 @@ namespace FenreVo.Views
                 d.From = 15;
                 d.To = 20;
                 d.Duration = TimeSpan.FromSeconds(0.1);
-                var ease = new SineEase();
-                ease.EasingMode = EasingMode.EaseInOut;
 
                 Storyboard.SetTargetName(d, "LoginButtonShadow");
                 Storyboard.SetTargetProperty(d, new PropertyPath(DropShadowEffect.BlurRadiusProperty));
@@ -102,8 +95,6 @@ namespace FenreVo.Views
                 d.From = 20;
                 d.To = 15;
                 d.Duration = TimeSpan.FromSeconds(0.2);
-                var ease = new SineEase();
-                ease.EasingMode = EasingMode.EaseInOut;
 
                 Storyboard.SetTargetName(d, "LoginButtonShadow");
                 Storyboard.SetTargetProperty(d, new PropertyPath(DropShadowEffect.BlurRadiusProperty));
@@ -120,7 +111,7 @@ namespace FenreVo.Views
         {
             if (loginButtonActive)
             {
-                LoginButton.Background = new SolidColorBrush((MediaColor)MediaColorConverter.ConvertFromString("#FF007ED2"));
+                LoginButton.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF007ED2"));
             }
         }
 
@@ -128,7 +119,7 @@ namespace FenreVo.Views
         {
             if (loginButtonActive)
             {
-                LoginButton.Background = new SolidColorBrush((MediaColor)MediaColorConverter.ConvertFromString("#FF0099FF"));
+                LoginButton.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF0099FF"));
 
                 if (string.IsNullOrEmpty(InputEmail.Text) || string.IsNullOrEmpty(InputPw.Password))
                 {
@@ -138,7 +129,7 @@ namespace FenreVo.Views
 
                 ImgAccountCheck.Visibility = Visibility.Collapsed;
 
-                var result = await Api.Post<FenreVo.Auth>("login", new { email = InputEmail.Text, password = InputPw.Password });
+                var result = await Api.Post<Auth>("login", new { email = InputEmail.Text, password = InputPw.Password });
                 if (result.Status == 200)
                 {
                     var auth = result.JsonObject;
@@ -177,8 +168,6 @@ namespace FenreVo.Views
             d.From = 15;
             d.To = 20;
             d.Duration = TimeSpan.FromSeconds(0.1);
-            var ease = new SineEase();
-            ease.EasingMode = EasingMode.EaseInOut;
 
             Storyboard.SetTargetName(d, "SaveButtonShadow");
             Storyboard.SetTargetProperty(d, new PropertyPath(DropShadowEffect.BlurRadiusProperty));
@@ -196,8 +185,6 @@ namespace FenreVo.Views
             d.From = 20;
             d.To = 15;
             d.Duration = TimeSpan.FromSeconds(0.2);
-            var ease = new SineEase();
-            ease.EasingMode = EasingMode.EaseInOut;
 
             Storyboard.SetTargetName(d, "SaveButtonShadow");
             Storyboard.SetTargetProperty(d, new PropertyPath(DropShadowEffect.BlurRadiusProperty));
@@ -211,12 +198,12 @@ namespace FenreVo.Views
 
         private void SaveButton_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            SaveButton.Background = new SolidColorBrush((MediaColor)MediaColorConverter.ConvertFromString("#FF007ED2"));
+            SaveButton.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF007ED2"));
         }
 
         private void SaveButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            SaveButton.Background = new SolidColorBrush((MediaColor)MediaColorConverter.ConvertFromString("#FF0099FF"));
+            SaveButton.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF0099FF"));
 
             App.ClientInfo.UserName = InputUsername.textBox.Text;
             App.ClientInfo.Location = InputLocation.textBox.Text;
