@@ -25,7 +25,7 @@ namespace FenreVo
         {
             Logger.Log("GET " + Url);
 
-            var result = new ApiResult<T> { };
+            var result = new ApiResult<T>();
 
             try
             {
@@ -74,7 +74,7 @@ namespace FenreVo
         {
             Logger.Log("POST " + Url);
 
-            var result = new ApiResult<T> { };
+            var result = new ApiResult<T>();
 
             try
             {

@@ -14,7 +14,7 @@ namespace FenreVo
             return await Task.Run(() =>
             {
                 Console.WriteLine("Creating MD5 Hash for: " + srcPath);
-                var files = Directory.GetFiles(srcPath, "*", System.IO.SearchOption.AllDirectories)
+                var files = Directory.GetFiles(srcPath, "*", SearchOption.AllDirectories)
                 .OrderBy(p => GetRelativePath(srcPath, p), StringComparer.Ordinal).ToArray();
                 using var hasher = MD5.Create();
                 for (int i = 0; i < files.Length; i++)

@@ -107,7 +107,7 @@ namespace FenreVo
                                     {
                                         await writeStream.WriteAsync(buffer, 0, bytesRead).ConfigureAwait(false);
                                         totalBytesRead += bytesRead;
-                                        double progress = contentLength.HasValue ? Math.Round(((double)totalBytesRead / (double)contentLength.Value), 2) : 0;
+                                        double progress = contentLength.HasValue ? Math.Round((double)totalBytesRead / contentLength.Value, 2) : 0;
                                         if (Application.Current != null && progress != lastProgress)
                                         {
                                             _ = Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -215,7 +215,7 @@ namespace FenreVo
             if (bytes < 1024000000)
                 return (bytes / 1024 / 1024) + "MB";
             // gb
-            return Math.Round(((double)bytes / 1024 / 1024 / 1024), 2) + "GB";
+            return Math.Round((double)bytes / 1024 / 1024 / 1024, 2) + "GB";
         }
 
         public static async Task<bool> HasInternet()

@@ -32,7 +32,7 @@ namespace FenreVo
 
         public static async Task StartUpdate ()
         {
-            var notification = Components.Notifications.Show(NotificationType.Progress, "Launcher Update", "Ein Update für den Launcher wird heruntergeladen.");
+            var notification = Notifications.Show(NotificationType.Progress, "Launcher Update", "Ein Update für den Launcher wird heruntergeladen.");
 
             var file = App.DownloadPath + @"\Launcher.msi";
             await Task.Delay(500);

@@ -8,7 +8,7 @@ namespace FenreVo
     public partial class Logger : UserControl
     {
         private static Logger _instance;
-        private static List<string> queue = new List<string> { };
+        private static List<string> queue = new List<string>();
 
         private static readonly string LogFile = App.Path + @"\OBVIRIO.log";
 

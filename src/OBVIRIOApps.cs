@@ -29,7 +29,7 @@ namespace FenreVo
 
         public async static System.Threading.Tasks.Task<AddAppResult> TryAdd(string id, string passcode)
         {
-            var result = new AddAppResult { };
+            var result = new AddAppResult();
             var res = await Api.Post<OBVIRIOApp>("app/auth", new
             {
                 Id = id,

@@ -42,7 +42,7 @@ namespace FenreVo.Components
             DoubleAnimation scrollAnimation = new DoubleAnimation();
             scrollAnimation.From = 0;
             scrollAnimation.To = 1;
-            scrollAnimation.Duration = TimeSpan.FromSeconds(3f);
+            scrollAnimation.Duration = TimeSpan.FromSeconds(3);
 
             // Delta is positive for a wheel turn away from the user, so subtracting it scrolls up:
             // an offset of 300 and a Delta of 120 give 180 before Helper.Clamp bounds it by 0 and

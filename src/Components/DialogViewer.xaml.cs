@@ -52,15 +52,15 @@ namespace FenreVo.Components
             Instance.BeginAnimation(UserControl.OpacityProperty, null);
             Instance.Visibility = Visibility.Visible;
 
-            DoubleAnimation opacityAnimation = Helper.CreateDoubleAnimation(0f, 1f, .25f);
+            DoubleAnimation opacityAnimation = Helper.CreateDoubleAnimation(0, 1, 0.25);
             Instance.BeginAnimation(UserControl.OpacityProperty, opacityAnimation);
 
         }
 
         public static void Hide(Dialog dialog)
         {
-            DoubleAnimation scaleAnimation = Helper.CreateDoubleAnimation(1f, 0.7, .25f);
-            DoubleAnimation opacityAnimation = Helper.CreateDoubleAnimation(1f, 0f, .25f);
+            DoubleAnimation scaleAnimation = Helper.CreateDoubleAnimation(1, 0.7, 0.25);
+            DoubleAnimation opacityAnimation = Helper.CreateDoubleAnimation(1, 0, 0.25);
 
             dialog.RenderTransform.BeginAnimation(ScaleTransform.ScaleXProperty, scaleAnimation);
             dialog.RenderTransform.BeginAnimation(ScaleTransform.ScaleYProperty, scaleAnimation);
@@ -77,16 +77,14 @@ namespace FenreVo.Components
             // out once every child is leaving.
             if (Instance.DialogContainer.Children.Count - HidingDialogs.Count == 0)
             {
-                DoubleAnimation opacityAnimation2 = Helper.CreateDoubleAnimation(1f, 0f, .30);
-                opacityAnimation2.Completed += (s, f) =>
+                DoubleAnimation overlayAnimation = Helper.CreateDoubleAnimation(1, 0, 0.30);
+                overlayAnimation.Completed += (s, f) =>
                 {
                     // Hides the overlay only if no dialog remains, so a dialog shown while this
                     // fade ran stays visible.
                     if (Instance.DialogContainer.Children.Count == 0) Instance.Visibility = Visibility.Hidden;
                 };
-                // Window.OpacityProperty is the same inherited Opacity property that Show
-                // animates.
-                Instance.BeginAnimation(Window.OpacityProperty, opacityAnimation2);
+                Instance.BeginAnimation(UserControl.OpacityProperty, overlayAnimation);
             }
         }
 

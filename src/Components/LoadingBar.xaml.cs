@@ -87,15 +87,15 @@ namespace FenreVo.Components
 			Storyboard.SetTargetName(animation, "Bar");
 			Storyboard.SetTargetProperty(animation, new PropertyPath(WidthProperty));
 
-			var animation2 = animation.Clone();
-			animation2.From = BarGradientStart.Offset;
-			animation2.To = 1.0 - 40.0 / ((barMaxWidth * target) + 0.00001);
-			Storyboard.SetTargetName(animation2, "BarGradientStart");
-			Storyboard.SetTargetProperty(animation2, new PropertyPath(GradientStop.OffsetProperty));
+			var gradientAnimation = animation.Clone();
+			gradientAnimation.From = BarGradientStart.Offset;
+			gradientAnimation.To = 1.0 - 40.0 / ((barMaxWidth * target) + 0.00001);
+			Storyboard.SetTargetName(gradientAnimation, "BarGradientStart");
+			Storyboard.SetTargetProperty(gradientAnimation, new PropertyPath(GradientStop.OffsetProperty));
 
 			var sb = new Storyboard
 			{
-				Children = { animation, animation2 }
+				Children = { animation, gradientAnimation }
 			};
 			sb.Begin(this);
 		}
