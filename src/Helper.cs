@@ -117,7 +117,6 @@ namespace FenreVo
                                             lastProgress = progress;
                                         }
                                     }
-                                    writeStream.Close();
                                 }
                             }
                         }
